@@ -1,0 +1,14 @@
+namespace Aiming.IteratorTasks
+{
+    /// <summary>
+    /// ステータス
+    /// </summary>
+    public enum TaskStatus
+    {
+        Created,
+        Running, 
+        RanToCompletion, 
+        Canceled,
+        Faulted,
+    }
+}

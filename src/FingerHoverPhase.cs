@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// The phase of a <see cref="FingerHoverEvent"/>.
+/// </summary>
+public enum FingerHoverPhase
+{
+	None,
+	Enter,
+	Exit
+}

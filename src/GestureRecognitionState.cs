@@ -1,0 +1,12 @@
+/// <summary>
+/// The state of gesture recognition.
+/// </summary>
+public enum GestureRecognitionState
+{
+	Ready,
+	Started,
+	InProgress,
+	Failed,
+	Ended,
+	Recognized = 4,
+}

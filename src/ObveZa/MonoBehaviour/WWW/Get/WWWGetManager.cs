@@ -1,0 +1,147 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+using ObveZa.MonoBehaviour.Singleton;
+using ObveZa.MonoBehaviour.WWW;
+
+namespace ObveZa.MonoBehaviour.WWW.Get {
+	public class WWWGetManager : DontDestroySingleton<WWWGetManager> {
+		#region static
+
+		public static int ConnectCount {
+			get { if( Instance == null ) { return 0; } return Instance.connectCount; }
+		}
+
+		public static WWWGetOperation Create( string url , System.Action success , System.Action failure , params string[] parameter ) {
+			if( Instance == null ) { Debug.Log( "GetManagerが見つかりませんでした。" ); return null; }
+			return Instance.Connect( url , success , failure );
+		}
+
+		public static WWWGetOperation Create( string url , System.Action success ) { return Instance.Connect( url , success , null ); }
+
+		public static WWWGetOperation Create( string url ) { return Instance.Connect( url , null , null ); }
+
+		#endregion
+
+		#region extern
+
+		public int connectCount;
+
+		//.. Wwwは処理負荷が高い処理のようなのでCoroutine内では処理させない。
+		public WWWGetOperation Connect( string url , System.Action success , System.Action failure ) {
+			if( string.IsNullOrEmpty( url ) ) { Debug.Log( "urlが設定されていません。" ); return null; }
+
+			return new WWWGetOperation( this , url , success , failure );
+		}
+
+		public WWWGetOperation Connect( string url , System.Action success ) { return Connect( url , success , null ); }
+
+		public WWWGetOperation Connect( string url ) { return Connect( url , null , null ); }
+
+		public IEnumerator ConnectThread( WWWGetOperation operation , List<System.Action> success , List<System.Action> failure ) {
+			connectCount ++;
+
+			try {
+				if( operation != null ) { operation.isComplete = false; }
+
+				while( operation != null && operation.www != null ) {
+
+					if( operation.www.isDone ) {
+						if( !string.IsNullOrEmpty( operation.www.error ) ) {
+							operation.mode = WWWGetOperation.Mode.Failure;
+							Debug.Log( operation.www.error );
+							ActionListExecute( failure );
+							break;
+						}
+
+						operation.mode = WWWGetOperation.Mode.Success;
+						ActionListExecute( success );
+						break;
+					}
+
+					yield return null;
+				}
+
+				if( operation != null ) { operation.isComplete = true; }
+			}
+			finally {
+				connectCount --;
+			}
+		}
+
+		private void ActionListExecute( List<System.Action> action ) {
+			if( ObveZa.Basic.Collection.IsNullOrEmpty( action ) ) { return; }
+			for( int j = 0 ; j < action.Count ; j ++ ) {
+				if( action[j] == null ) { continue; }
+				action[j]();
+			}
+		}
+
+		#endregion
+	}
+
+	public class WWWGetOperation {
+		public enum Mode {
+			None ,
+			Connect ,
+			Success ,
+			Failure ,
+		}
+
+		public UnityEngine.WWW www;
+		public string url;
+		public WWWGetOperation.Mode mode;
+		public List<System.Action> success , failure;
+		public bool isComplete;
+
+		private WWWGetManager manager;
+
+		public WWWGetOperation( WWWGetManager manager , string url , System.Action success , System.Action failure ) {
+			if( manager == null ) { Debug.Log( "GetManagerの参照がありません。" ); return; }
+			if( string.IsNullOrEmpty( url ) ) { Debug.Log( "urlが設定されていません。" ); return; }
+
+			this.manager = manager;
+			this.url = url;
+
+			if( success != null ) {
+				this.success = new List<System.Action>();
+				this.success.Add( success );
+			}
+			if( failure != null ) {
+				this.failure = new List<System.Action>();
+				this.failure.Add( failure );
+			}
+		}
+
+		public void Start() {
+			if( manager == null ) { Debug.Log( "GetManagerの参照がありません。" ); return; }
+
+			www = new UnityEngine.WWW( url );
+
+			manager.StartCoroutine( manager.ConnectThread( this , success , failure ) );
+
+			mode = WWWGetOperation.Mode.Connect;
+		}
+
+		private List<System.Action> AddAction( List<System.Action> list , params System.Action[] collection ) {
+			if( ObveZa.Basic.Collection.IsNullOrEmpty( collection ) ) { return list; }
+
+			if( ObveZa.Basic.Collection.IsNullOrEmpty( list ) ) { list = new List<System.Action>(); }
+
+			for( int j = 0 ; j < collection.Length ; j ++ ) {
+				if( collection[j] == null ) { continue; }
+				list.Add( collection[j] );
+			}
+			return list;
+		}
+		private void AddSuccess( params System.Action[] success ) { this.success = AddAction( this.success , success ); }
+		private void AddFailure( params System.Action[] failure ) { this.failure = AddAction( this.failure , failure ); }
+	}
+
+	public static class URL {
+		public static readonly string UpdateUserStatus = Main + "/user/updateUserStatus";
+
+		public const string Main = "http://203.0.113.10:8080/eggweb/rest";
+	}
+}
