@@ -1,5 +1,6 @@
 using UnityEngine;
 using ObveZa.Basic;
+using GameObject = UnityEngine.GameObject;
 
 namespace ObveZa.Android.Dialog
 {

@@ -69,7 +69,7 @@ namespace ObveZa.MonoBehaviour.More
 
         private void Init()
         {
-            if (isInit)
+            if (!isInit)
             {
                 isInit = true;
                 GetMore();
@@ -184,7 +184,7 @@ namespace ObveZa.MonoBehaviour.More
             }
             else
             {
-                WWW www = new WWW(url);
+                UnityEngine.WWW www = new UnityEngine.WWW(url);
                 while (www != null)
                 {
                     if (www.isDone)
@@ -225,7 +225,7 @@ namespace ObveZa.MonoBehaviour.More
             }
             else
             {
-                WWW www = new WWW(icon);
+                UnityEngine.WWW www = new UnityEngine.WWW(icon);
 
 
                 while (www != null)

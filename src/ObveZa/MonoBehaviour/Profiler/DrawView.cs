@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Text;
 using ObveZa.Basic;
+using GameObject = UnityEngine.GameObject;
 namespace ObveZa.MonoBehaviour.Profiler
 {
 	public class DrawView : UnityEngine.MonoBehaviour

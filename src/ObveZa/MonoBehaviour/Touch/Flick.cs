@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using ObveZa.Basic;
+using GameObject = UnityEngine.GameObject;
 namespace ObveZa.MonoBehaviour.Touch
 {
 	public class Flick : UnityEngine.MonoBehaviour

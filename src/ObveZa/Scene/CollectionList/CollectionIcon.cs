@@ -3,7 +3,7 @@ using ObveZa.NGUI;
 
 namespace ObveZa.Scene.CollectionList
 {
-	[ ExecuteInEditMode ] public class CollectionIcon : MonoBehaviour
+	[ ExecuteInEditMode ] public class CollectionIcon : UnityEngine.MonoBehaviour
 	{
 		public int							id;
 		public CollectionManager.ReleaseStateus	state;

@@ -7,7 +7,7 @@ using ObveZa.Basic;
 
 namespace ObveZa.Scene.CollectionList
 {
-	public class CollectionManager : MonoBehaviour
+	public class CollectionManager : UnityEngine.MonoBehaviour
 	{
 		public enum Mode
 		{

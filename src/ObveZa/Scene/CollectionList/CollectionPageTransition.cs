@@ -7,7 +7,7 @@ using ObveZa.Basic;
 
 namespace ObveZa.Scene.CollectionList
 {
-	[ ExecuteInEditMode ] public class CollectionPageTransition : MonoBehaviour
+	[ ExecuteInEditMode ] public class CollectionPageTransition : UnityEngine.MonoBehaviour
 	{
 		public	List<UISprite>	sprite;
 		public	Action			pageTransition;

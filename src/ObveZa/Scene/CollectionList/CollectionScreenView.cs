@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace ObveZa.Scene.CollectionList
 {
-    public class CollectionScreenView : MonoBehaviour
+    public class CollectionScreenView : UnityEngine.MonoBehaviour
     {
         public UISprite character;
         public UISprite background;

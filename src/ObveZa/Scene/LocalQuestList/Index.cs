@@ -7,7 +7,7 @@ using ObveZa.Android;
 
 namespace ObveZa.Scene.LocalQuestList
 {
-    public class Index : MonoBehaviour
+    public class Index : UnityEngine.MonoBehaviour
     {
         #region Field
 

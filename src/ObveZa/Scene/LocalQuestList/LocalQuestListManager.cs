@@ -7,7 +7,7 @@ using JsonFx.Json;
 
 namespace ObveZa.Scene.LocalQuestList
 {
-    public class LocalQuestListManager : MonoBehaviour
+    public class LocalQuestListManager : UnityEngine.MonoBehaviour
     {
         #region Field
 

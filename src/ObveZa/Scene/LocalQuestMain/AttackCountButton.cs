@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace ObveZa.Scene.LocalQuestMain
 {
-    public class AttackCountButton : MonoBehaviour
+    public class AttackCountButton : UnityEngine.MonoBehaviour
     {
         #region Field
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace ObveZa.Scene.LocalQuestMain
 {
-    public class Comment : MonoBehaviour
+    public class Comment : UnityEngine.MonoBehaviour
     {
         #region Field
 

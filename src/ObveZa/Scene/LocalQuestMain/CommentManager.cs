@@ -4,7 +4,7 @@ using UnityEngine;
 namespace ObveZa.Scene.LocalQuestMain
 {
     [ExecuteInEditMode]
-    public class CommentManager : MonoBehaviour
+    public class CommentManager : UnityEngine.MonoBehaviour
     {
         #region Class
 

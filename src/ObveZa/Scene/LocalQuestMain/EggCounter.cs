@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace ObveZa.Scene.LocalQuestMain
 {
-    public class EggCounter : MonoBehaviour
+    public class EggCounter : UnityEngine.MonoBehaviour
     {
         #region Const
 
@@ -39,7 +39,7 @@ namespace ObveZa.Scene.LocalQuestMain
         /// <summary>
         /// 声卵ラベル
         /// </summary>
-        public ImageNumber imageNumber;
+        public QuestMain.ImageNumber imageNumber;
 
         /// <summary>
         /// 最終更新時間

@@ -13,7 +13,7 @@ namespace ObveZa.Scene.LocalQuestMain
     // 声卵数取得
     // 声卵数表示
     // 声卵ヒビ処理
-    public class EggManager : MonoBehaviour
+    public class EggManager : UnityEngine.MonoBehaviour
     {
         #region Const
 

@@ -194,7 +194,7 @@ namespace ObveZa.Scene.Main {
 
 		#region 静的メソッド
 
-		public static SceneOperation SceneChange(Scene scene, Effect effect, System.Action<SceneOperation> finish, bool isAuto) {
+		public static SceneOperation SceneChange(Scene scene, Effect effect, System.Action<SceneOperation> finish = null, bool isAuto = false) {
 			if (SceneManager.Instance == null) {
 				return null;
 			}
@@ -208,7 +208,7 @@ namespace ObveZa.Scene.Main {
 	    	return sceneOperation;
 	    }
 
-		public static SceneOperation SceneBack(Effect effect, bool isAuto) {
+		public static SceneOperation SceneBack(Effect effect, bool isAuto = false) {
 			if (SceneManager.Instance == null) {
 				return null;
 			}

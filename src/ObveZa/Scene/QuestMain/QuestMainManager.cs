@@ -11,6 +11,7 @@ using ObveZa.MonoBehaviour.WWW.Json;
 using ObveZa.Android;
 using ObveZa.Android.Analytics;
 using ObveZa.Basic;
+using GameObject = UnityEngine.GameObject;
 
 namespace ObveZa.Scene.QuestMain {
     public class QuestMainManager : UnityEngine.MonoBehaviour

@@ -176,7 +176,7 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 				if( string.IsNullOrEmpty( parameter[j] ) || !post.ContainsKey( parameter[j] ) || post[parameter[j]] == null ) { continue; }
 				post.Remove( parameter[j] );
 			}
-			DictionaryToWWWForm( ref form , ref post , parameter );
+			DictionaryToWWWForm( ref form , ref post , string.Empty );
 		}
 
 		private void DictionaryToWWWForm( ref WWWForm form , ref Dictionary<string,string> post , params string[] paramater ) {

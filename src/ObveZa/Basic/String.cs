@@ -1,0 +1,24 @@
+using System.Text;
+
+namespace ObveZa.Basic {
+	public static class String {
+		public static string Append( params object[] value ) {
+			StringBuilder builder = new StringBuilder();
+			for( int j = 0 ; j < value.Length ; j ++ ) { builder.Append( value[j] ); }
+			return builder.ToString();
+		}
+
+		public static string SubstringLeft( string text , int length ) {
+			return text.Length <= length ? text : text.Substring( 0 , length );
+		}
+
+		public static string SubstringRight( string text , int length ) {
+			return text.Length <= length ? text : text.Substring( text.Length - length );
+		}
+
+		//.. ラベルの{0}を値に置き換える。
+		public static string OrderReplace( string text , string value ) {
+			return text.Replace( "{0}" , value );
+		}
+	}
+}
