@@ -73,7 +73,9 @@ public static class Program
                 string[] parts = rest.Split(' ');
                 GameObject target = Find(parts[0]);
                 string message = parts.Length > 1 ? parts[1] : "OnClick";
+                Collider collider = target == null ? null : target.GetComponent<Collider>();
                 Console.WriteLine(target == null ? "no active object " + parts[0]
+                    : collider != null && !collider.enabled ? "the collider of " + parts[0] + " is off: NGUI sends it no click"
                     : Engine.Send(target, message) ? "sent " + message + " to " + parts[0] : "no script of " + parts[0] + " has " + message);
                 break;
             case "gui":

@@ -335,12 +335,13 @@ public static class Scenes
         manager.icon = new List<CollectionIcon>();
         for (int i = 0; i < CollectionManager.PageImageCount; i++)
         {
-            UISprite sprite = Sprite("Icon" + (i + 1), null, atlas[0], CollectionManager.DefaultSpriteName, -120 + 240 * (i % 2), 200 - 180 * (i / 2), 128, 128);
-            CollectionIcon icon = sprite.gameObject.AddComponent<CollectionIcon>();
-            icon.sprite = sprite;
-            icon.collider = sprite.gameObject.AddComponent<BoxCollider>();
+            // The sprite's scale is its size, so the label is not put under it.
+            CollectionIcon icon = Node("Icon" + (i + 1), null, -120 + 240 * (i % 2), 200 - 180 * (i / 2)).AddComponent<CollectionIcon>();
+            icon.sprite = Sprite("Sprite", icon.gameObject, atlas[0], CollectionManager.DefaultSpriteName, 0, 0, 128, 128);
+            icon.collider = icon.gameObject.AddComponent<BoxCollider>();
+            icon.collider.size = new Vector3(128, 128, 0);
             icon.screenView = view;
-            icon.comment = Label("Comment", sprite.gameObject, string.Empty, 0, -80);
+            icon.comment = Label("Comment", icon.gameObject, string.Empty, 0, -80);
             manager.icon.Add(icon);
         }
         manager.rightButton = PageButton("RightButton", 180);
