@@ -51,6 +51,8 @@ public static class Scenes
         Engine.RegisterScene("Touch", Touch);
         Engine.RegisterScene("Sprites", Sprites);
         Engine.RegisterScene("Ads", Ads);
+        Engine.RegisterScene("SimpleDialog", SimpleDialogScene);
+        Engine.RegisterScene("AnalyticsPageView", AnalyticsPageViewScene);
     }
 
     // ---- Main: the managers kept across scenes ----
@@ -425,6 +427,29 @@ public static class Scenes
         InterstitialAdManager interstitial = Node("InterstitialAdManager").AddComponent<InterstitialAdManager>();
         interstitial.id = "interstitial-0001";
         interstitial.autoStart = true;
+    }
+
+    /// <summary>A notice opened as the scene starts and closed with it.</summary>
+    public static void SimpleDialogScene()
+    {
+        SimpleDialog notice = Node("Notice").AddComponent<SimpleDialog>();
+        notice.open = notice.autoClose = true;
+        notice.title = "お知らせ";
+        notice.text = "新しいタマゴが届きました。";
+        notice.positiveText = "OK";
+        notice.icon = R.drawable.ic_dialog_info;
+        notice.parameter = "notice";
+    }
+
+    /// <summary>Two pages: one reported at Start, one each time it is enabled.</summary>
+    public static void AnalyticsPageViewScene()
+    {
+        AnalyticsPageView help = Node("HelpPageView").AddComponent<AnalyticsPageView>();
+        help.start = true;
+        help.page = "Help";
+        AnalyticsPageView menu = Node("MenuPageView").AddComponent<AnalyticsPageView>();
+        menu.onEnable = true;
+        menu.page = "Menu";
     }
 
     // ---- parts ----
