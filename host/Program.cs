@@ -29,6 +29,7 @@ public static class Program
             }
         }
         Engine.Quit();
+        PrintLog();
         Console.WriteLine("application quit");
     }
 
