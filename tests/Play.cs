@@ -40,6 +40,8 @@ public static class Play
         Environment.SetEnvironmentVariable("DEVICE_ID", "test-device");
         Environment.SetEnvironmentVariable("DEVICE_COUNTRY", "jp");
         com.obveza.unityplugin.DialogManager.Dialogs.Clear();
+        com.obveza.unityplugin.MediationAdManager.Banner = null;
+        ObveZa.Android.AndroidManager.waitTime = 0f;
         LocalQuestStage.Data = null;
         SaveAndLoad.GetUserData().attackCount = 0;
         Scenes.Register();
