@@ -86,6 +86,7 @@ namespace UnityEngine
             {
                 Resume();
             }
+            FlushDestroyed();
             return true;
         }
 
@@ -122,6 +123,12 @@ namespace UnityEngine
             Broadcast("LateUpdate");
             GUI.labels.Clear();
             Broadcast("OnGUI");
+            FlushDestroyed();
+        }
+
+        /// <summary>Destroys what Destroy was asked for: at the end of a frame, and after a scene's Awake (so those objects never Start).</summary>
+        private static void FlushDestroyed()
+        {
             foreach (Object obj in pendingDestroy.ToArray())
             {
                 DestroyNow(obj);
@@ -173,12 +180,16 @@ namespace UnityEngine
             Input.SetKeys();
         }
 
-        /// <summary>Sends OnApplicationQuit to every script, as the player does when it closes.</summary>
+        /// <summary>Closes the player: OnApplicationQuit to every script, then every object is destroyed.</summary>
         public static void Quit()
         {
             foreach (MonoBehaviour script in LiveScripts())
             {
                 Call(script, "OnApplicationQuit");
+            }
+            foreach (GameObject go in Objects)
+            {
+                DestroyNow(go);
             }
         }
 
