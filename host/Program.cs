@@ -179,6 +179,7 @@ public static class Program
         ImageNumber number = go.GetComponent<ImageNumber>();
         GUIText guiText = go.GetComponent<GUIText>();
         MeshRenderer mesh = go.GetComponent<MeshRenderer>();
+        tk2dBaseSprite tk2d = go.GetComponent<tk2dBaseSprite>();
         if (label != null && label.enabled)
         {
             text += " label \"" + label.text + "\"";
@@ -189,7 +190,7 @@ public static class Program
         }
         if (number != null)
         {
-            text += " digits " + number.number;
+            text += " digits " + number.number + " sized " + string.Join(" ", number.sprite.Where(s => s != null && s.enabled).Select(s => string.Format(CultureInfo.InvariantCulture, "{0}x{1}", s.transform.localScale.x, s.transform.localScale.y)));
         }
         if (guiText != null)
         {
@@ -198,6 +199,12 @@ public static class Program
         if (mesh != null && mesh.material != null && mesh.material.mainTexture != null)
         {
             text += " texture " + mesh.material.mainTexture.name + " " + mesh.material.mainTexture.width + "x" + mesh.material.mainTexture.height;
+        }
+        if (tk2d != null)
+        {
+            tk2dSlicedSprite sliced = tk2d as tk2dSlicedSprite;
+            text += string.Format(CultureInfo.InvariantCulture, " tk2d scale {0:0.####}x{1:0.####} object {2}x{3}", tk2d.scale.x, tk2d.scale.y, go.transform.localScale.x, go.transform.localScale.y)
+                + (sliced == null ? string.Empty : string.Format(CultureInfo.InvariantCulture, " dimensions {0}x{1}", sliced.dimensions.x, sliced.dimensions.y));
         }
         Console.WriteLine(text);
         foreach (Transform child in go.transform)

@@ -387,6 +387,8 @@ public static class Scenes
         water.AddComponent<BoxCollider>();
         if (TouchEvent.Instance != null)
         {
+            // TouchEvent lives in Main: drop the callbacks an earlier visit of this scene added.
+            TouchEvent.Instance.Move = TouchEvent.Instance.LongPress = TouchEvent.Instance.Tap = TouchEvent.Instance.Swipe = null;
             TouchEvent.Instance.Move = () => Debug.Log("TouchEvent Move " + TouchEvent.GetMove());
             TouchEvent.Instance.LongPress = () => Debug.Log("TouchEvent LongPress");
             TouchEvent.Instance.Tap = () => Debug.Log("TouchEvent Tap at " + RaycastHitManager.GetRaycastHitFirst().point);
