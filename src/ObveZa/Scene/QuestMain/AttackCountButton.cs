@@ -27,7 +27,7 @@ namespace ObveZa.Scene.QuestMain {
 
 		private void TouchCount() {
 			//スワイプしている間は中身が変わらないので何もしない
-			if (oldCount == eggManager.eggCount)
+			if (oldCount == eggManager.attackCount)
 				return;
 
 			if (eggManager == null) {
