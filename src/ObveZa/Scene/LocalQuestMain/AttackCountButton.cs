@@ -50,7 +50,7 @@ namespace ObveZa.Scene.LocalQuestMain
         /// </summary>
         private void TouchCount()
         {
-            if(oldCount == eggManager.eggCount) { return; }
+            if(oldCount == eggManager.attackCount) { return; }
 
             if (eggManager == null) { return; }
             if (label == null) { return; }
