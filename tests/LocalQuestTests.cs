@@ -74,12 +74,12 @@ public class LocalQuestTests
         Assert.Equal(290, number.number);
         Assert.Equal("0", Play.Get<UILabel>("UI/AttackButton/Label").text);
 
-        for (int i = 0; i < 290; i++)
+        for (int i = 0; i < 291; i++)
         {
             Engine.Tap(new Vector2(240, 400));
         }
         Engine.Frame();
-        Assert.Equal("290", Play.Get<UILabel>("UI/AttackButton/Label").text);
+        Assert.Equal("291", Play.Get<UILabel>("UI/AttackButton/Label").text);
         TapAndAttack(0);
         Engine.Frames(2);
         Assert.InRange(number.number, 1, 289);
