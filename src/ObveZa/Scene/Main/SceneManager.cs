@@ -125,6 +125,7 @@ namespace ObveZa.Scene.Main {
 						sceneOperation.isChange = true;
 	    				if (sceneOperation.effect == Effect.FadeIn) {
 	    					mode = Mode.Init;
+	    					sceneOperation.effect = Effect.None;
 	    					return true;
 		    			} else if (sceneOperation.effect == Effect.FadeInOut) {
 	    					mode = Mode.OutWait;
@@ -146,7 +147,9 @@ namespace ObveZa.Scene.Main {
 	    				sprite.alpha = fadeSpeed;
 	    				parent.SetActive(false);
 	    				mode = Mode.Init;
-	    				sceneOperation.effect = Effect.None;
+	    				if (!sceneOperation.isLoad) {
+	    					sceneOperation.effect = Effect.None;
+	    				}
     					return true;
 	    			}
 	    			sprite.alpha = fadeSpeed / FadeSpeed;
