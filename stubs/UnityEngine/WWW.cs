@@ -25,6 +25,7 @@ namespace UnityEngine
         internal static int inFlight;
 
         private readonly Task task;
+        private readonly int frame;
         private readonly bool isBundle;
         private byte[] data;
         private string failure;
@@ -41,6 +42,7 @@ namespace UnityEngine
         {
             this.url = url;
             this.isBundle = isBundle;
+            frame = Time.frameCount;
             Interlocked.Increment(ref inFlight);
             task = Fetch(form);
         }
@@ -73,7 +75,8 @@ namespace UnityEngine
 
         public string url { get; private set; }
 
-        public bool isDone { get { return task.IsCompleted; } }
+        /// <summary>As in the player, never in the frame that made the request, however fast the server answers.</summary>
+        public bool isDone { get { return task.IsCompleted && Time.frameCount != frame; } }
 
         public string error { get { return isDone ? failure : null; } }
 
