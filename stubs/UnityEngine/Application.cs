@@ -127,10 +127,10 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return current[index]; }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 
-        /// <summary>The mouse is not played by the host: no button is ever down.</summary>
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        /// <summary>As on a phone, the first touch plays the left mouse button.</summary>
+        public static bool GetMouseButton(int button) { return button == 0 && current.Length > 0 && current[0].phase != TouchPhase.Ended && current[0].phase != TouchPhase.Canceled; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && current.Length > 0 && current[0].phase == TouchPhase.Began; }
+        public static Vector3 mousePosition { get { return current.Length > 0 ? (Vector3)current[0].position : Vector3.zero; } }
 
         /// <summary>The touches of the frames to come, set by the host and the tests.</summary>
         public static void SetTouches(params Touch[] touches)
