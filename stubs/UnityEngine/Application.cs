@@ -112,7 +112,6 @@ namespace UnityEngine
             this.phase = phase;
         }
 
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -133,14 +132,7 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return current.Length > 0 ? (Vector3)current[0].position : Vector3.zero; } }
 
         /// <summary>The touches of the frames to come, set by the host and the tests.</summary>
-        public static void SetTouches(params Touch[] touches)
-        {
-            for (int i = 0; i < touches.Length; i++)
-            {
-                touches[i].fingerId = i;
-            }
-            current = touches;
-        }
+        public static void SetTouches(params Touch[] touches) { current = touches; }
 
         /// <summary>The keys held in the frames to come.</summary>
         public static void SetKeys(params KeyCode[] held)

@@ -256,10 +256,6 @@ namespace UnityEngine
 
         public Transform root { get { return parentValue == null ? this : parentValue.root; } }
 
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
-
         public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
         public Vector3 position
