@@ -14,6 +14,11 @@ public static class Program
 {
     public static void Main()
     {
+        if (Environment.GetEnvironmentVariable("http_proxy") == null)
+        {
+            // The game's requests never go to the addresses in its code: without a setting, to the stand-in server's default port here.
+            System.Net.Http.HttpClient.DefaultProxy = new System.Net.WebProxy("http://127.0.0.1:8080");
+        }
         Application.platform = RuntimePlatform.Android;
         Scenes.Register();
         Engine.LoadScene("Main");
