@@ -81,6 +81,7 @@ public static class Scenes
         generic.icon = R.drawable.ic_dialog_alert;
         Answering(Node("AndroidBackButton", android).AddComponent<AndroidBackButton>());
         Answering(Node("AndroidMenuButton", android).AddComponent<AndroidMenuButton>());
+        Node("ConnectFailure").AddComponent<ConnectFailure>();
 
         Node("AnalyticsManager").AddComponent<AnalyticsManager>().id = "UA-00000000-1";
 

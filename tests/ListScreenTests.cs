@@ -6,7 +6,6 @@ using ObveZa.Scene.QuestMain;
 using ObveZa.Scene.Ranking;
 using UnityEngine;
 using Xunit;
-using Dialogs = com.obveza.unityplugin.DialogManager;
 
 public class ListScreenTests
 {
@@ -70,18 +69,22 @@ public class ListScreenTests
     }
 
     [Fact]
-    public void AFailedQuestListRequestTellsThePlayerAndLoadsTheListAgain()
+    public void WithTheServerUnreachableTheQuestListShowsOneDialogAndLoadsAgainOnItsOk()
     {
-        Play.Boot();
-        Play.Open("QuestList");
-        QuestListManager manager = Play.Get<QuestListManager>("QuestListManager");
-        Engine.Send(manager.gameObject, "LoadIndexFailure");
-        Assert.Equal("通信エラー", Dialogs.Dialogs.Single().title);
-        Engine.Wait();
-        Assert.Equal("QuestList", Application.loadedLevelName);
-        Assert.NotSame(manager, Play.Get<QuestListManager>("QuestListManager"));
-        Assert.NotEmpty(Play.All("Index"));
-        Assert.False(Play.Get<Loading>("Loading").indicator.activeSelf);
+        System.Net.Sockets.TcpListener closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        closed.Start();
+        int port = ((System.Net.IPEndPoint)closed.LocalEndpoint).Port;
+        closed.Stop();
+        string[] output = Play.Host("http://127.0.0.1:" + port, "scene QuestList", "frames 600", "log", "show", "dialog positive", "wait", "log", "show").Split("pressed positive");
+        Assert.Equal(2, output.Length);
+        Assert.All(output, part =>
+        {
+            Assert.Single(part.Split("loadEggsStatusVer2").Skip(1));
+            Assert.Single(part.Split("openDialog(通信エラー").Skip(1));
+            Assert.Single(part.Split("dialog: 通信エラー").Skip(1));
+            Assert.Contains("QuestListManager", part);
+            Assert.DoesNotContain("Indicator", part);
+        });
     }
 
     [Fact]

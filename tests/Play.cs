@@ -1,6 +1,7 @@
 // Test helpers: a fresh Android player with the host's scenes, Main loaded, and the stand-in web
 // server started once in-process with HttpClient's proxy pointed at it, as README's setting does.
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -65,6 +66,22 @@ public static class Play
         }
         Engine.Wait();
         Assert.Equal(name, Application.loadedLevelName);
+    }
+
+    /// <summary>What the host example prints for the commands, its requests sent to the proxy named.</summary>
+    public static string Host(string proxy, params string[] commands)
+    {
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll")) { RedirectStandardInput = true, RedirectStandardOutput = true };
+        start.Environment["http_proxy"] = proxy;
+        start.Environment["PLAYERPREFS_DIR"] = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
+        using (Process host = Process.Start(start))
+        {
+            host.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
+            host.StandardInput.Close();
+            string output = host.StandardOutput.ReadToEnd();
+            host.WaitForExit();
+            return output;
+        }
     }
 
     public static GameObject Find(string path) { return GameObject.Find(path); }

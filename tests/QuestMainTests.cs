@@ -203,7 +203,7 @@ public class QuestMainTests
     }
 
     [Fact]
-    public void AFailedCountDownGoesBackToTheQuestList()
+    public void AFailedCountDownGoesBackToTheQuestListOnTheDialogsOk()
     {
         Play.Boot();
         OpenEgg(2);
@@ -212,8 +212,11 @@ public class QuestMainTests
         com.obveza.unityplugin.DialogManager.Dialogs.Clear();
         Engine.Send(Play.Find("UI/AttackButton"), "OnClick");
         Engine.Wait();
-        Assert.Equal("QuestList", Application.loadedLevelName);
+        Assert.Equal("QuestMain", Application.loadedLevelName);
         Assert.Equal("通信エラー", com.obveza.unityplugin.DialogManager.Dialogs.Single().title);
+        Assert.True(com.obveza.unityplugin.DialogManager.Press("positive"));
+        Engine.Wait();
+        Assert.Equal("QuestList", Application.loadedLevelName);
     }
 
     static void AssertClear(EggManager egg, string dragon)

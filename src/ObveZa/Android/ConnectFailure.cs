@@ -1,14 +1,29 @@
 using ObveZa.Android.Dialog;
+using ObveZa.MonoBehaviour.Singleton;
 using ObveZa.Scene.Main;
 
 namespace ObveZa.Android
 {
-    public static class ConnectFailure
+    /// <summary>
+    /// 通信エラーのダイアログの受け手（Mainシーンに置く）
+    /// </summary>
+    public class ConnectFailure : DontDestroySingleton<ConnectFailure>
     {
-        //通信エラーを知らせて、シーンを移動する
+        private SceneManager.Scene scene;
+
+        //通信エラーを知らせて、OKが押されたらシーンを移動する
         public static void NormalSceneChange(SceneManager.Scene scene)
         {
-            GenericDialog.ConnectFailureDialog(null, string.Empty);
+            if (Instance == null)
+            {
+                return;
+            }
+            Instance.scene = scene;
+            GenericDialog.ConnectFailureDialog(Instance.gameObject, "OnClickPositive");
+        }
+
+        private void OnClickPositive()
+        {
             SceneManager.SceneChange(scene, SceneManager.Effect.FadeInOut);
         }
     }
