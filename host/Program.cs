@@ -1,6 +1,6 @@
 // The short example that plays Unity's part: it loads the Main scene on an Android player, opens the
-// title, then reads one command a line (scene, frames, wait, touch, key, click, gui, dialog, show,
-// log, quit) and prints what each did.
+// title, then reads one command a line (scene, frames, wait, touch, drag, fingers, key, click, gui,
+// dialog, show, log, quit) and prints what each did.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -65,11 +65,21 @@ public static class Program
                 Console.WriteLine("waited " + Engine.Wait() + " frames");
                 break;
             case "touch":
-                float[] xy = rest.Split(' ').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+                float[] xy = Numbers(rest);
                 RaycastHit hit;
                 bool isHit = Camera.main != null && Physics.Raycast(Camera.main.ScreenPointToRay(new Vector3(xy[0], xy[1])), out hit) && Report("touch hits " + hit.collider.name);
                 Engine.Tap(new Vector2(xy[0], xy[1]));
                 Console.WriteLine("tapped at (" + xy[0] + ", " + xy[1] + ")" + (isHit ? string.Empty : ", nothing under it"));
+                break;
+            case "drag":
+                float[] d = Numbers(rest);
+                Engine.Drag(new Vector2(d[0], d[1]), new Vector2(d[2], d[3]), (int)d[4]);
+                Console.WriteLine("dragged from (" + d[0] + ", " + d[1] + ") to (" + d[2] + ", " + d[3] + ") over " + d[4] + " frames");
+                break;
+            case "fingers":
+                float[] f = Numbers(rest);
+                Engine.Fingers(new Vector2(f[0], f[1]), new Vector2(f[2], f[3]), (int)f[4]);
+                Console.WriteLine("held two fingers at (" + f[0] + ", " + f[1] + ") and (" + f[2] + ", " + f[3] + ") for " + f[4] + " frames");
                 break;
             case "key":
                 Engine.Key((KeyCode)Enum.Parse(typeof(KeyCode), rest));
@@ -85,9 +95,7 @@ public static class Program
                     : Engine.Send(target, message) ? "sent " + message + " to " + parts[0] : "no script of " + parts[0] + " has " + message);
                 break;
             case "gui":
-                GUI.Press(rest);
-                Engine.Frame();
-                Console.WriteLine("pressed the button " + rest);
+                Console.WriteLine(GUI.Press(rest) ? "pressed the button " + rest : "no button " + rest + " took the press");
                 break;
             case "dialog":
                 string title = Plugin.DialogManager.Dialogs.Count == 0 ? null : Plugin.DialogManager.Dialogs.Last().title;
@@ -103,10 +111,12 @@ public static class Program
                 Engine.QuitRequested = true;
                 break;
             default:
-                Console.WriteLine("commands: scene NAME, frames N, wait, touch X Y, key NAME, click NAME[#N] [MESSAGE], gui TEXT, dialog positive|neutral|negative, show [NAME], log, quit");
+                Console.WriteLine("commands: scene NAME, frames N, wait, touch X Y, drag X1 Y1 X2 Y2 N, fingers X1 Y1 X2 Y2 N, key NAME, click NAME[#N] [MESSAGE], gui TEXT, dialog positive|neutral|negative, show [NAME], log, quit");
                 break;
         }
     }
+
+    private static float[] Numbers(string text) { return text.Split(' ').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray(); }
 
     private static bool Report(string text)
     {

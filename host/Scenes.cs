@@ -110,7 +110,9 @@ public static class Scenes
     {
         Node("TitleManager").AddComponent<TitleManager>();
         Label("Title", null, "たまごをたたいて孵そう", 0, 200);
-        Button("PlayButton", null, "スタート", 0, -200).gameObject.AddComponent<AnalyticsButton>();
+        CallbackRegister play = Button("PlayButton", null, "スタート", 0, -200);
+        play.gameObject.AddComponent<AnalyticsButton>();
+        play.onClick = () => SceneManager.SceneChange(SceneManager.Scene.QuestList, SceneManager.Effect.FadeInOut);
     }
 
     public static void QuestList()
@@ -130,6 +132,7 @@ public static class Scenes
         RankingCategoryManager manager = Node("RankingCategoryManager").AddComponent<RankingCategoryManager>();
         manager.backButton = Button("BackButton", null, "戻る", -160, 360);
         manager.updateButton = Button("UpdateButton", null, "更新", 160, 360);
+        Button("HomeButton", null, "ホーム", 0, 360).onClick = () => manager.gameObject.SendMessage("OnClickHomeButton");
         manager.RankingCategoryIndex = Row<RankingCategoryIndex>("RankingCategoryIndex", 0, 250);
         manager.RankingCategoryIndex.name = Label("Name", manager.RankingCategoryIndex.gameObject, string.Empty, 0, 0);
         manager.dummyIndex = Node("DummyIndex", null, 0, 250, false);
@@ -142,6 +145,7 @@ public static class Scenes
         RankingListManager manager = Node("RankingListManager").AddComponent<RankingListManager>();
         manager.backButton = Button("BackButton", null, "戻る", -160, 360);
         manager.updateButton = Button("UpdateButton", null, "更新", 160, 360);
+        Button("HomeButton", null, "ホーム", 0, 360).onClick = () => manager.gameObject.SendMessage("OnClickHomeButton");
         manager.topButton = Button("TopButton", null, "▲", 200, 0);
         manager.bottomButton = Button("BottomButton", null, "▼", 200, -100);
         manager.RankingListIndex = Row<RankingListIndex>("RankingListIndex", 0, 250);
@@ -200,12 +204,13 @@ public static class Scenes
         egg.eggCounter.imageNumber = screen.number;
         egg.eggCounter.updateLael = screen.updateLabel;
         egg.eggCounter.pieceParticles = screen.piece;
-        egg.eggCounter.eggObject = screen.number.gameObject;
+        egg.eggCounter.eggObject = screen.egg;
 
         QuestMain.AttackCountButton attack = screen.attackButton.AddComponent<QuestMain.AttackCountButton>();
         attack.label = screen.attackLabel;
         attack.eggManager = egg;
         Button("EggUpdateButton", screen.footer, "更新", 160, 0).gameObject.AddComponent<QuestMain.EggUpdateButton>().quest = manager;
+        Button("RankingButton", screen.root, "ランキング", -160, -350).onClick = () => manager.gameObject.SendMessage("RankingButton");
     }
 
     public static void LocalQuestMainScene()
@@ -240,7 +245,7 @@ public static class Scenes
         egg.eggCounter.imageNumber = screen.number;
         egg.eggCounter.updateLael = screen.updateLabel;
         egg.eggCounter.pieceParticles = screen.piece;
-        egg.eggCounter.eggObject = screen.number.gameObject;
+        egg.eggCounter.eggObject = screen.egg;
 
         LocalQuestMain.AttackCountButton attack = screen.attackButton.AddComponent<LocalQuestMain.AttackCountButton>();
         attack.label = screen.attackLabel;

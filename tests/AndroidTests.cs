@@ -213,6 +213,8 @@ public class AndroidTests
         Calls();
         Engine.Send(Play.Find("PlayButton"), "OnClick");
         Assert.Equal(new[] { "AnalyticsManager.TrackEvent(UA-00000000-1, Title, Click, Title_Play, 1)" }, Calls());
+        Engine.Wait();
+        Calls();
         Play.Open("AnalyticsPageView");
         Assert.Equal(new[] { "AnalyticsManager.TrackPageView(UA-00000000-1, Menu)", "AnalyticsManager.TrackPageView(UA-00000000-1, Help)" }, Calls());
         GameObject help = Play.Find("HelpPageView"), menu = Play.Find("MenuPageView");

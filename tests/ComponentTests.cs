@@ -69,19 +69,16 @@ public class ComponentTests
         Engine.Frame();
         Assert.Equal(TouchEvent.Mode.None, TouchEvent.GetMode());
 
-        Hold(TouchPhase.Began, 340);
-        Hold(TouchPhase.Stationary, 340);
-        Assert.Equal(TouchEvent.Mode.LongPress, TouchEvent.GetMode());
-        Hold(TouchPhase.Moved, 350);
-        Assert.Equal(10f, TouchEvent.GetDistance(), 3);
-        Hold(TouchPhase.Ended, 350);
-        Assert.Equal(new[] { "TouchEvent LongPress", "TouchEvent Move (10.0, 0.0, 0.0)" }, Engine.TakeLog());
+        Engine.Drag(new Vector2(340, 400), new Vector2(340, 400), 2);
+        Assert.Equal(new[] { "TouchEvent LongPress", "TouchEvent LongPress", "TouchEvent Tap at (100.0, 0.0, -0.5)" }, Engine.TakeLog());
+        Engine.Drag(new Vector2(340, 400), new Vector2(360, 400), 2);
+        Assert.Equal(new[] { "TouchEvent Move (10.0, 0.0, 0.0)", "TouchEvent Move (10.0, 0.0, 0.0)" }, Engine.TakeLog());
         Assert.Equal(TouchEvent.Mode.Move, TouchEvent.GetMode());
 
-        Hold(TouchPhase.Began, 140, 340);
+        Engine.Fingers(new Vector2(140, 400), new Vector2(340, 400), 1);
         Assert.Equal(TouchEvent.Mode.Swipe, TouchEvent.GetMode());
         Assert.Equal(new Vector3(-200, 0, 0), TouchEvent.GetMove());
-        Assert.Equal(new[] { "TouchEvent Swipe 200" }, Engine.TakeLog());
+        Assert.Equal(new[] { "TouchEvent Swipe 200", "TouchEvent Swipe 200" }, Engine.TakeLog());
         Assert.Equal(0, Engine.Exceptions);
     }
 
@@ -91,14 +88,13 @@ public class ComponentTests
         Play.Boot();
         Play.Open("Touch");
         GameObject block = Play.Find("Block");
-        Hold(TouchPhase.Began, 140);
+        Engine.Drag(new Vector2(140, 400), new Vector2(140, 430), 1);
         Assert.Equal("Offset", block.transform.parent.name);
-        Input.SetTouches(new Touch(new Vector2(140, 430), TouchPhase.Moved));
-        Engine.Frames(2);
+        // From the frame after the finger moved, the block goes a sixth of the way to it each frame (speed 10, 1/60 s).
         Assert.Equal(30f / 6, block.transform.position.y, 3);
         Engine.Frames(60);
         Assert.Equal(30f, block.transform.position.y, 2);
-        Hold(TouchPhase.Moved, 340);
+        Engine.Drag(new Vector2(140, 430), new Vector2(340, 430), 1);
         Engine.Frames(60);
         Assert.Equal(30f, block.transform.position.y, 3);
         Assert.Equal(-100f, block.transform.position.x, 3);

@@ -8,8 +8,10 @@ public class ExampleTests
     public void ZDBExampleButtonsShowPlainAndEncryptedValues()
     {
         Play.Boot(main: false);
+        Assert.False(GUI.Press("Read String"));
         Engine.LoadScene("ZDBExample");
         Engine.Frame();
+        Assert.Empty(GUI.Labels);
         Assert.NotEqual("This is string 1, encrypted", MonoSingleton<ZDatabase>.instance.ReadString("String1Enc"));
         string[][] buttons =
         {
@@ -20,8 +22,7 @@ public class ExampleTests
         };
         foreach (string[] button in buttons)
         {
-            GUI.Press(button[0]);
-            Engine.Frame();
+            Assert.True(GUI.Press(button[0]));
             Assert.Equal(new[] { button[1] }, GUI.Labels);
         }
     }

@@ -28,12 +28,14 @@ public class ListScreenTests
     private static float[] Steps(float from, float step, int first, int count) { return Enumerable.Range(first, count).Select(i => from + step * i).ToArray(); }
 
     [Fact]
-    public void TitleReportsItsPageView()
+    public void TitleReportsItsPageViewAndItsStartButtonOpensTheQuestList()
     {
         Play.Boot();
         Engine.TakeLog();
         Play.Open("Title");
         Assert.Contains("com.obveza.unityplugin.AnalyticsManager.TrackPageView(UA-00000000-1, Title)", Engine.TakeLog());
+        Click("PlayButton");
+        Assert.Equal("QuestList", Application.loadedLevelName);
     }
 
     [Fact]
@@ -149,8 +151,10 @@ public class ListScreenTests
         Assert.Equal(total + 4, Play.All("RankingListIndex").Sum(go => int.Parse(go.GetComponent<RankingListIndex>().point.text)));
         Click("BackButton");
         Assert.Equal("RankingCategory", Application.loadedLevelName);
+        Click("HomeButton");
+        Assert.Equal("QuestList", Application.loadedLevelName);
         Play.Open("RankingList");
-        Click("RankingListManager", "OnClickHomeButton");
+        Click("HomeButton");
         Assert.Equal("QuestList", Application.loadedLevelName);
         Assert.Equal(0, Engine.Exceptions);
     }

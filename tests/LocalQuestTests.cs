@@ -81,8 +81,9 @@ public class LocalQuestTests
         Engine.Frame();
         Assert.Equal("291", Play.Get<UILabel>("UI/AttackButton/Label").text);
         TapAndAttack(0);
-        Engine.Frames(2);
+        Engine.Frames(8);
         Assert.InRange(number.number, 1, 289);
+        Assert.Equal((10f, 0f), (Mathf.Abs(Play.Find("UI/Egg").transform.localPosition.x), number.transform.localPosition.x));
         Engine.Frames(60);
         Assert.NotNull(Play.Find("UI/Clear"));
         Assert.Null(Play.Find("UI/CounterRoot"));

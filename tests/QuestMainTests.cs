@@ -88,7 +88,7 @@ public class QuestMainTests
         Assert.Contains(Engine.TakeLog(), line => line.EndsWith("/egg/loadEggStatusByIdVer2"));
         Assert.Equal(count - 3, Shown(egg));
 
-        Engine.Send(Play.Find("QuestMainManager"), "RankingButton");
+        Engine.Send(Play.Find("UI/RankingButton"), "OnClick");
         Engine.Wait();
         Assert.Equal("RankingCategory", Application.loadedLevelName);
         Assert.Equal(0, Engine.Exceptions);
@@ -147,6 +147,7 @@ public class QuestMainTests
         Assert.True(pieces.activeSelf);
         Engine.Frames(12);
         Assert.Equal(999 - 8 * 12, Shown(egg));
+        Assert.Equal((10f, 0f), (Play.Find("UI/Egg").transform.localPosition.x, Play.Find("UI/CounterRoot/Counter/Number").transform.localPosition.x));
         Engine.Frame();
         Assert.Equal(900, Shown(egg));
         Engine.Frames(10);

@@ -158,8 +158,18 @@ namespace UnityEngine
         /// <summary>The labels drawn in the last OnGUI pass.</summary>
         public static IList<string> Labels { get { return labels.AsReadOnly(); } }
 
-        /// <summary>The host's press: the next Button with this caption returns true once.</summary>
-        public static void Press(string text) { pressed.Add(text); }
+        /// <summary>
+        /// The host's press, which lasts one frame: a Button with this caption in its OnGUI pass returns
+        /// true once. False when no button took it.
+        /// </summary>
+        public static bool Press(string text)
+        {
+            pressed.Add(text);
+            Engine.Frame();
+            bool taken = !pressed.Contains(text);
+            pressed.Clear();
+            return taken;
+        }
 
         public static bool Button(Rect position, string text) { return pressed.Remove(text); }
 

@@ -172,6 +172,38 @@ namespace UnityEngine
             Input.SetTouches();
         }
 
+        /// <summary>
+        /// One finger pressed at a point, moved to another over frames (held still when they are the
+        /// same point: a long press), then lifted.
+        /// </summary>
+        public static void Drag(Vector2 from, Vector2 to, int frames)
+        {
+            Input.SetTouches(new Touch(from, TouchPhase.Began));
+            Frame();
+            for (int i = 1; i <= frames; i++)
+            {
+                Input.SetTouches(new Touch(Vector3.Lerp(from, to, (float)i / frames), from.x == to.x && from.y == to.y ? TouchPhase.Stationary : TouchPhase.Moved));
+                Frame();
+            }
+            Input.SetTouches(new Touch(to, TouchPhase.Ended));
+            Frame();
+            Input.SetTouches();
+        }
+
+        /// <summary>Two fingers held at two points for frames, then lifted.</summary>
+        public static void Fingers(Vector2 first, Vector2 second, int frames)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                TouchPhase phase = i == 0 ? TouchPhase.Began : TouchPhase.Stationary;
+                Input.SetTouches(new Touch(first, phase), new Touch(second, phase));
+                Frame();
+            }
+            Input.SetTouches(new Touch(first, TouchPhase.Ended), new Touch(second, TouchPhase.Ended));
+            Frame();
+            Input.SetTouches();
+        }
+
         /// <summary>A key held for one frame.</summary>
         public static void Key(KeyCode key)
         {
