@@ -156,7 +156,7 @@ public static class Program
         string[] parts = name.Split('#');
         List<GameObject> found = Matching(parts[0]);
         int index = parts.Length > 1 ? int.Parse(parts[1]) - 1 : 0;
-        return index < found.Count ? found[index] : null;
+        return index >= 0 && index < found.Count ? found[index] : null;
     }
 
     private static void Show(string name)

@@ -107,13 +107,18 @@ public class ComponentTests
         Play.Open("Touch");
         Collider block = Play.Get<BoxCollider>("Block"), water = Play.Get<BoxCollider>("WaterBlock");
         Hold(TouchPhase.Moved, 240);
+        RaycastHitManager.GetRaycastHitCollectionAll();
         Assert.False(RaycastHitManager.IsHit);
         Hold(TouchPhase.Moved, 140, 240, 340);
         Assert.True(RaycastHitManager.IsHit);
         Assert.Same(block, RaycastHitManager.GetRaycastHitFirst().collider);
         Assert.Equal(new[] { block, null, water }, RaycastHitManager.GetRaycastHitCollectionAll().Select(h => h.collider));
-        Assert.Equal(new[] { block, water }, RaycastHitManager.GetRaycastHitCollection(block).Take(2).Select(h => h.collider));
-        Assert.Equal(2, RaycastHitManager.Instance.Count);
+        Assert.Same(water, RaycastHitManager.GetRaycastHitCollection(water)[0].collider);
+        Assert.Equal(1, RaycastHitManager.Instance.Count);
+        Assert.Equal(new[] { block, null, water }, RaycastHitManager.GetRaycastHitCollectionAll().Select(h => h.collider));
+        Hold(TouchPhase.Ended, 140);
+        Hold(TouchPhase.Ended);
+        Assert.Null(RaycastHitManager.GetRaycastHitFirst().collider);
 
         RaycastHitManager.AddLayerMask(UserLayer.Water);
         Hold(TouchPhase.Moved, 140, 240, 340);

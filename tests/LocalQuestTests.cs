@@ -57,6 +57,8 @@ public class LocalQuestTests
         OpenRow(0);
         Assert.Equal("dragon_10_1", Play.Get<UISprite>("UI/Egg/EggSprite").spriteName);
         Assert.Equal(1500, Play.Get<ObveZa.Scene.QuestMain.ImageNumber>("UI/CounterRoot/Counter/Number").number);
+        Play.Get<ObveZa.Scene.LocalQuestMain.AttackCountButton>("UI/AttackButton").eggManager = null;
+        Engine.Frame();
         Assert.Equal(0, Engine.Exceptions);
     }
 

@@ -74,11 +74,17 @@ public class QuestMainTests
         Assert.Equal(3, SaveAndLoad.GetUserData().attackCount);
         Assert.Equal(total + 3, SaveAndLoad.totalAttackCount);
 
+        // A tap that ends while the request is out is kept for the next one.
+        Input.SetTouches(new Touch(EggPoint, TouchPhase.Began));
+        Engine.Frame();
         Engine.Send(attack.transform.parent.gameObject, "OnClick");
+        Input.SetTouches(new Touch(EggPoint, TouchPhase.Ended));
+        Engine.Frame();
+        Input.SetTouches();
         Engine.Wait();
         Assert.Equal(count - 3, Shown(egg));
-        Assert.Equal("0", attack.text);
-        Assert.Equal(0, SaveAndLoad.GetUserData().attackCount);
+        Assert.Equal("1", attack.text);
+        Assert.Equal(1, SaveAndLoad.GetUserData().attackCount);
         Assert.EndsWith("さんが3回たたきました", Comments(egg)[0]);
         Assert.True(egg.comment.commentCollection[0].transform.position.x < 240);
 
@@ -164,6 +170,10 @@ public class QuestMainTests
             Assert.Equal(5, Shown(egg));
         }
         Assert.Equal("6", Play.Get<UILabel>("UI/AttackButton/Label").text);
+
+        egg.eggCounter.imageNumber = null;
+        Engine.Frame();
+        Assert.Equal(0, Engine.Exceptions);
     }
 
     [Fact]

@@ -76,7 +76,9 @@ public class WebTests
         }
         Assert.Equal(2, probe.count);
         Assert.Equal(0, JsonManager.ConnectCount);
-        Assert.Contains("400 Bad Request", Engine.TakeLog());
+        string[] log = Engine.TakeLog().ToArray();
+        Assert.Contains("400 Bad Request", log);
+        Assert.DoesNotContain(log, line => line.Contains("test-device"));
     }
 
     [Fact]

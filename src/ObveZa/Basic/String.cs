@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text;
 
 namespace ObveZa.Basic {
@@ -19,6 +20,16 @@ namespace ObveZa.Basic {
 		//.. ラベルの{0}を値に置き換える。
 		public static string OrderReplace( string text , string value ) {
 			return text.Replace( "{0}" , value );
+		}
+
+		//.. "key" , "value" , ... をURLのクエリとして付け加える。
+		public static string AppendQuery( string url , params string[] parameter ) {
+			if( string.IsNullOrEmpty( url ) || Collection.IsNullOrEmpty( parameter ) ) { return url; }
+			Dictionary<string,string> query = null;
+			foreach( KeyValuePair<string,string> pair in Collection.CollectionToDictionary( ref query , parameter ) ) {
+				url = Append( url , url.Contains( "?" ) ? "&" : "?" , System.Uri.EscapeDataString( pair.Key ) , "=" , System.Uri.EscapeDataString( pair.Value ?? string.Empty ) );
+			}
+			return url;
 		}
 	}
 }

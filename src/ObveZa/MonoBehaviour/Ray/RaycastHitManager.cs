@@ -56,6 +56,7 @@ namespace ObveZa.MonoBehaviour.Ray
 		{
 			if(Input.touchCount <= 0)
 			{
+				System.Array.Clear(hit, 0, hit.Length);
 				return;
 			}
 			if(camera == null)
@@ -79,7 +80,7 @@ namespace ObveZa.MonoBehaviour.Ray
 			{
 				if(!Collection.IsNullOrEmpty(layerMask))
 				{
-					AddLayerMask(layerMask.ToArray());
+					ResetLayerMask(layerMask.ToArray());
 				}
 			}
 
@@ -127,7 +128,7 @@ namespace ObveZa.MonoBehaviour.Ray
 			{
 				if(!Collection.IsNullOrEmpty(layerMask))
 				{
-					AddLayerMask(layerMask.ToArray());
+					ResetLayerMask(layerMask.ToArray());
 				}
 			}
 
@@ -169,8 +170,15 @@ namespace ObveZa.MonoBehaviour.Ray
 				DontDestroySingleton<RaycastHitManager>.Instance.send = new RaycastHit[DontDestroySingleton<RaycastHitManager>.Instance.hit.Length];
 			}
 			
-			DontDestroySingleton<RaycastHitManager>.Instance.count = DontDestroySingleton<RaycastHitManager>.Instance.hit.Length;
-			DontDestroySingleton<RaycastHitManager>.Instance.send = DontDestroySingleton<RaycastHitManager>.Instance.hit;
+			DontDestroySingleton<RaycastHitManager>.Instance.count = 0;
+			for(int i=0; i<DontDestroySingleton<RaycastHitManager>.Instance.hit.Length; i++)
+			{
+				if(DontDestroySingleton<RaycastHitManager>.Instance.hit[i].collider != null)
+				{
+					DontDestroySingleton<RaycastHitManager>.Instance.count++;
+				}
+			}
+			System.Array.Copy(DontDestroySingleton<RaycastHitManager>.Instance.hit, DontDestroySingleton<RaycastHitManager>.Instance.send, DontDestroySingleton<RaycastHitManager>.Instance.hit.Length);
 			return DontDestroySingleton<RaycastHitManager>.Instance.send;
 		}
 
@@ -204,7 +212,7 @@ namespace ObveZa.MonoBehaviour.Ray
 			DontDestroySingleton<RaycastHitManager>.Instance.count = 0;
 			for(int i=0; i<DontDestroySingleton<RaycastHitManager>.Instance.hit.Length; i++)
 			{
-				if(DontDestroySingleton<RaycastHitManager>.Instance.hit[i].collider == null)
+				if(DontDestroySingleton<RaycastHitManager>.Instance.hit[i].collider == null || DontDestroySingleton<RaycastHitManager>.Instance.hit[i].collider != collider)
 				{
 					continue;
 				}
@@ -235,11 +243,6 @@ namespace ObveZa.MonoBehaviour.Ray
 				DontDestroySingleton<RaycastHitManager>.Instance.send = new RaycastHit[DontDestroySingleton<RaycastHitManager>.Instance.hit.Length];
 			}
 
-			DontDestroySingleton<RaycastHitManager>.Instance.count = 0;
-			if(DontDestroySingleton<RaycastHitManager>.Instance.hit[0].collider != null)
-			{
-				DontDestroySingleton<RaycastHitManager>.Instance.count++;
-			}
 			DontDestroySingleton<RaycastHitManager>.Instance.send[0] = DontDestroySingleton<RaycastHitManager>.Instance.hit[0];
 			return DontDestroySingleton<RaycastHitManager>.Instance.send[0];
 		}

@@ -24,6 +24,7 @@ namespace ObveZa.MonoBehaviour.Singleton
                 }
                 catch
                 {
+                    plugin = null;
                     Debug.Log(String.Append(className, "は存在しません。"));
                 }
             }

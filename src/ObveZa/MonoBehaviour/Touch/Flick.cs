@@ -133,7 +133,7 @@ namespace ObveZa.MonoBehaviour.Touch
 			if(!Input.GetMouseButton(0))
 			{
 				//ズレを直す
-				if(Mathf.Abs (Vector3.Distance(offset.transform.position, -finishPosition)) <= 0.01f)
+				if(Mathf.Abs (Vector3.Distance(offset.transform.position, finishPosition)) <= 0.01f)
 				{
 					gameObject.transform.parent = offset.transform.parent;
 					Destroy(offset);

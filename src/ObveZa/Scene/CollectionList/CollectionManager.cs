@@ -42,7 +42,7 @@ namespace ObveZa.Scene.CollectionList
 
 		void Start()
 		{
-			AnalyticsManager.IsNullTrackPageView( SceneManager.Scene.Title.ToString() );
+			AnalyticsManager.IsNullTrackPageView( SceneManager.Scene.Collection.ToString() );
 			page = 1;
 			pageLabel.text = page.ToString();
 			Load( page, BaseSpriteName );

@@ -50,9 +50,9 @@ namespace ObveZa.Scene.LocalQuestMain
         /// </summary>
         private void TouchCount()
         {
+            if (eggManager == null) { return; }
             if(oldCount == eggManager.attackCount) { return; }
 
-            if (eggManager == null) { return; }
             if (label == null) { return; }
 
             label.text = eggManager.attackCount.ToString();

@@ -39,7 +39,9 @@ namespace ObveZa.Scene.QuestList {
 		#region メインメソッド
 
 		private void Start() {
-			index.gameObject.SetActive(false);
+			if (index != null) {
+				index.gameObject.SetActive(false);
+			}
 
 			updateButton.onClick = OnClickUpdateButton; //タッチメソッド登録
 
@@ -120,7 +122,7 @@ namespace ObveZa.Scene.QuestList {
 				tmpIndex.gameObject.name = index.gameObject.name;
 
 				// indexごとの座標を決める
-				tmpIndex.gameObject.transform.SetLocalPositionY(tmpIndex.gameObject.transform.localPosition.y + indexSpace.y * i);
+				tmpIndex.gameObject.transform.SetLocalPositionY(tmpIndex.gameObject.transform.localPosition.y + indexSpace.y * listCount);
 
 				// スクリプトに情報を書き込んでいく
 				tmpIndex.id = eggList.eggList[i].eggId;

@@ -26,13 +26,13 @@ namespace ObveZa.Scene.QuestMain {
 		}
 
 		private void TouchCount() {
-			//スワイプしている間は中身が変わらないので何もしない
-			if (oldCount == eggManager.attackCount)
-				return;
-
 			if (eggManager == null) {
 				return;
 			}
+
+			//スワイプしている間は中身が変わらないので何もしない
+			if (oldCount == eggManager.attackCount)
+				return;
 
 			if (label == null) {
 				return;

@@ -111,15 +111,15 @@ namespace ObveZa.Scene.QuestMain {
                 }
             }
 
+            if (imageNumber == null) {
+                return;
+            }
+
             if (imageNumber.number != this.oldCount) {
                 imageNumber.number = this.oldCount;
             }
 
             if (this.oldCount == this.count) {
-                return;
-            }
-
-            if (imageNumber == null) {
                 return;
             }
 

@@ -5,7 +5,7 @@
  * attackCount, mirrored in saved user data, shows cracks for the displayed count and switches to
  * the clear layout once the count is used up. UpdateEggCountDown sends attackCount to the server.
  * On success the reply replaces eggStatus, comments and counter are refreshed and attackCount
- * resets; on failure or an empty reply the player goes back to the quest list.
+ * drops by the taps sent; on failure or an empty reply the player goes back to the quest list.
  */
 using UnityEngine;
 using System;
@@ -347,10 +347,10 @@ namespace ObveZa.Scene.QuestMain {
             // カウント数を更新
             eggCounter.Update(this.eggStatus.eggCount, this.eggStatus.lastEggCount, System.DateTime.Now.ToString("MM/dd HH:mm:ss"));
 
-            // The server has taken the taps, so the tap count restarts from zero both here and in
-            // saved user data.
-            this.attackCount = 0;
-            SaveAndLoad.GetUserData().attackCount = 0;
+            // The server has taken the taps sent, so only those made since stay counted, both here
+            // and in saved user data.
+            this.attackCount -= int.Parse(updateEggCountDown.post["egg_count_down"]);
+            SaveAndLoad.GetUserData().attackCount = this.attackCount;
         }
 
         // 卵状態更新に失敗した場合

@@ -69,7 +69,9 @@ namespace ObveZa.Scene.Ranking
             LoadRanking();
 
             // 管理クラスを無効化
-            this.RankingCategoryIndex.gameObject.SetActive(false);
+            if (this.RankingCategoryIndex != null) {
+                this.RankingCategoryIndex.gameObject.SetActive(false);
+            }
         
             this.backButton.onClick = OnClickBackButton;
             this.updateButton.onClick = OnClickUpdateButton;
@@ -145,7 +147,7 @@ namespace ObveZa.Scene.Ranking
                     rankingIndex.gameObject.name = this.RankingCategoryIndex.gameObject.name;
 
                     // ヘッダー位置を少しずつ下にずらす
-                    Basic.Transform.SetLocalPositionY(rankingIndex.gameObject.transform, rankingIndex.gameObject.transform.localPosition.y + this.RankingCategoryIndexSpace.y * i);
+                    Basic.Transform.SetLocalPositionY(rankingIndex.gameObject.transform, rankingIndex.gameObject.transform.localPosition.y + this.RankingCategoryIndexSpace.y * index);
 
                     // カテゴリ名
                     rankingIndex.name.text = rankingCategoryStatusList.eggList[i].catName;

@@ -76,7 +76,9 @@ public class RankingListManager : UnityEngine.MonoBehaviour
 		eggId = EggId;
 		categoryId = CategoryId;
 		LoadRanking(eggId, categoryId);
-		RankingListIndex.gameObject.SetActive(false);
+		if (RankingListIndex != null) {
+			RankingListIndex.gameObject.SetActive(false);
+		}
 		backButton.onClick = OnClickBackButton;
 		updateButton.onClick = OnClickUpdateButton;
 		topButton.onClick = OnClickTopButton;
@@ -126,9 +128,9 @@ public class RankingListManager : UnityEngine.MonoBehaviour
 			return;
 		}
 		RankingStatusList rankList = rankingOperation.GetJson<RankingStatusList> ();
-		header.titleLabel.text = rankList.rankName;
 		int index = 0;
 		if (rankList != null) {
+			header.titleLabel.text = rankList.rankName;
 			indexList = new List<UnityEngine.GameObject>();
 			for(int i = 0; i < rankList.rankList.Length; i++){
 				if(rankList.rankList[i] == null){
@@ -136,7 +138,7 @@ public class RankingListManager : UnityEngine.MonoBehaviour
 				}
 				RankingListIndex listIndex = ObveZa.Basic.GameObject.Clone(RankingListIndex.gameObject).GetComponent<RankingListIndex>();
 				listIndex.gameObject.name = RankingListIndex.gameObject.name;
-				ObveZa.Basic.Transform.SetLocalPositionY(listIndex.gameObject.transform, listIndex.gameObject.transform.localPosition.y + (this.RankingListIndexSpace.y * i));
+				ObveZa.Basic.Transform.SetLocalPositionY(listIndex.gameObject.transform, listIndex.gameObject.transform.localPosition.y + (this.RankingListIndexSpace.y * index));
 				listIndex.name.text = rankList.rankList[i].userName;
 				listIndex.point.text = rankList.rankList[i].point;
 				listIndex.date.text = rankList.rankList[i].updateTime;

@@ -14,12 +14,12 @@ namespace ObveZa.MonoBehaviour.WWW.AssetBundle {
 
 		public static AssetBundleOperation Create( string url , System.Action success , System.Action failure , params string[] parameter ) {
 			if( Instance == null ) { Debug.Log( "AssetBundleManagerが見つかりませんでした。" ); return null; }
-			return Instance.Connect( url , success , failure );
+			return Instance.Connect( ObveZa.Basic.String.AppendQuery( url , parameter ) , success , failure );
 		}
 
-		public static AssetBundleOperation Create( string url , System.Action success ) { return Instance.Connect( url , success , null ); }
+		public static AssetBundleOperation Create( string url , System.Action success ) { return Create( url , success , null ); }
 
-		public static AssetBundleOperation Create( string url ) { return Instance.Connect( url , null , null ); }
+		public static AssetBundleOperation Create( string url ) { return Create( url , null , null ); }
 
 		#endregion
 

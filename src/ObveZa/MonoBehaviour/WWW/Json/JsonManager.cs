@@ -17,9 +17,9 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 			return Instance.Connect( url , success , failure , parameter );
 		}
 
-		public static JsonOperation Create( string url , System.Action success , params string[] parameter ) { return Instance.Connect( url , success , null , parameter ); }
+		public static JsonOperation Create( string url , System.Action success , params string[] parameter ) { return Create( url , success , null , parameter ); }
 
-		public static JsonOperation Create( string url , params string[] parameter ) { return Instance.Connect( url , null , null , parameter ); }
+		public static JsonOperation Create( string url , params string[] parameter ) { return Create( url , null , null , parameter ); }
 
 		#endregion
 
@@ -222,6 +222,7 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 			}
 			catch {
 				Debug.Log( "FormatException: Input string was not in the correct format" );
+				return default(T);
 			}
 
 			return (T)json;
@@ -233,7 +234,7 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 			Debug.Log( www.url );
 			if( post == null ) { return; }
 			foreach( string key in post.Keys ) {
-				Debug.Log( ObveZa.Basic.String.Append( key , " : " , post[key] ) );
+				Debug.Log( key );
 			}
 		}
 	}
