@@ -54,7 +54,7 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 							break;
 						}
 
-						if( operation.IsJason() ) {
+						if( operation.IsJson() ) {
 							operation.mode = JsonOperation.Mode.Success;
 							ActionListExecute( success );
 							break;
@@ -179,10 +179,10 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 			DictionaryToWWWForm( ref form , ref post , string.Empty );
 		}
 
-		private void DictionaryToWWWForm( ref WWWForm form , ref Dictionary<string,string> post , params string[] paramater ) {
-			if( ObveZa.Basic.Collection.IsNullOrEmpty( paramater ) ) { Debug.Log( "formが設定されていません。" ); return; }
+		private void DictionaryToWWWForm( ref WWWForm form , ref Dictionary<string,string> post , params string[] parameter ) {
+			if( ObveZa.Basic.Collection.IsNullOrEmpty( parameter ) ) { Debug.Log( "formが設定されていません。" ); return; }
 
-			post = ObveZa.Basic.Collection.CollectionToDictionary( ref post , paramater );
+			post = ObveZa.Basic.Collection.CollectionToDictionary( ref post , parameter );
 
 			form = new WWWForm();
 			foreach( string key in post.Keys ) {
@@ -196,7 +196,7 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 			}
 		}
 
-		public bool IsJason() {
+		public bool IsJson() {
 			if( www == null ) { return false; }
 
 			//.. 正しいURLでNULL
@@ -212,7 +212,7 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 			if( www == null ) { return default(T); }
 			if( !www.isDone ) { return default(T); }
 			if( string.IsNullOrEmpty( www.text ) ) { return default(T); }
-			if( !IsJason() ) { return default(T); }
+			if( !IsJson() ) { return default(T); }
 			if( json != null ) { return (T)json; }
 
 			try {
