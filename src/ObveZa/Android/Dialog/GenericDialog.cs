@@ -47,7 +47,7 @@ namespace ObveZa.Android.Dialog
 
         //--------------------------
 
-        public static bool OpneDialog(string title, 
+        public static bool OpenDialog(string title, 
                                       string text, 
                                       string positiveText, GameObject positiveGameObject, string positiveMethod,
                                       string neutralText, GameObject neutralGameObject, string neutralMethod,
@@ -71,7 +71,7 @@ namespace ObveZa.Android.Dialog
 
         public static bool ConnectFailureDialog(GameObject positiveGameObject, string positiveMethod)
         {
-            return OpneDialog("通信エラー",
+            return OpenDialog("通信エラー",
                               "通信が失敗しました。\n電波の良い所で再度お試しください。",
                               "OK",
                               positiveGameObject,

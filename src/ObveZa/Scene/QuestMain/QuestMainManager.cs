@@ -38,7 +38,7 @@ namespace ObveZa.Scene.QuestMain {
             
             // クエスト情報の読み込み処理
             Main.Loading.On();
-            eggStatusOperation  = Main.Service.LoadEggStatusById(this.currentQuest, LoadEggStatusSuccesss, LoadEggStatusFailure);
+            eggStatusOperation  = Main.Service.LoadEggStatusById(this.currentQuest, LoadEggStatusSuccess, LoadEggStatusFailure);
             eggStatusOperation.Start();
         }
 
@@ -49,14 +49,14 @@ namespace ObveZa.Scene.QuestMain {
             Main.Loading.On();
 
             // クエスト情報の読み込み処理
-            eggStatusOperation  = Main.Service.LoadEggStatusById(this.currentQuest, LoadEggStatusSuccesss, LoadEggStatusFailure);
+            eggStatusOperation  = Main.Service.LoadEggStatusById(this.currentQuest, LoadEggStatusSuccess, LoadEggStatusFailure);
             eggStatusOperation.Start();
         }
 
         /// <summary>
         /// 卵状態情報の読み込みに成功したとき
         /// </summary>
-        public void LoadEggStatusSuccesss() {
+        public void LoadEggStatusSuccess() {
 
             if (uiRoot == null || eggStatusOperation == null || eggManager == null) {
                 Main.SceneManager.SceneChange(Main.SceneManager.Scene.QuestList, Main.SceneManager.Effect.FadeInOut);

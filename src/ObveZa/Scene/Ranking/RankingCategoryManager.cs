@@ -106,7 +106,7 @@ namespace ObveZa.Scene.Ranking
             }
 
             // ランキングを数を送り
-            rankingOperation = ObveZa.Scene.Main.Service.LoadRankingCategoryList(LosadRankingSuccess, LosadRankingFailure);
+            rankingOperation = ObveZa.Scene.Main.Service.LoadRankingCategoryList(LoadRankingSuccess, LoadRankingFailure);
             rankingOperation.Start();
 
             Main.Loading.On();
@@ -115,10 +115,10 @@ namespace ObveZa.Scene.Ranking
         /// <summary>
         /// ランキング情報の読み込みに成功したとき
         /// </summary>
-        private void LosadRankingSuccess() {
+        private void LoadRankingSuccess() {
 
             if (rankingOperation == null && this.RankingCategoryIndex == null && this.dummyIndex == null) {
-                LosadRankingFailure();
+                LoadRankingFailure();
                 return;
             }
 
@@ -172,18 +172,17 @@ namespace ObveZa.Scene.Ranking
                 }
 
                 // ダミーの要素番号
-                int dummyIndex = index;
+                int rowCount = index;
 
                 // Two dummy rows continue the spacing after the rows created, so with three rows
-                // they sit 3 and 4 steps below the template. This clones the dummyIndex field; the
-                // local variable of the same name is the row count.
+                // they sit 3 and 4 steps below the template.
                 for(int i = 0; i < 2; i++){
                     
                     //ウインドウの複製
                     GameObject dummy = Basic.GameObject.Clone(this.dummyIndex.gameObject);
 
                     // ダミー1位置を少しずつ下にずらす
-                    Basic.Transform.SetLocalPositionY(dummy.transform, dummy.gameObject.transform.localPosition.y + this.RankingCategoryIndexSpace.y * (dummyIndex + i));
+                    Basic.Transform.SetLocalPositionY(dummy.transform, dummy.gameObject.transform.localPosition.y + this.RankingCategoryIndexSpace.y * (rowCount + i));
 
                     // オブジェクトを有効化
                     dummy.SetActive(true);
@@ -204,7 +203,7 @@ namespace ObveZa.Scene.Ranking
         /// <summary>
         /// ランキング情報の読み込みに失敗したとき
         /// </summary>
-        void LosadRankingFailure() {
+        void LoadRankingFailure() {
             Android.ConnectFailure.NormalSceneChange(Main.SceneManager.Scene.QuestList);
             // The loading indicator is turned off after the scene change is requested.
             Main.Loading.Off();

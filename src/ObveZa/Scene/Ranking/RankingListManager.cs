@@ -113,18 +113,18 @@ public class RankingListManager : UnityEngine.MonoBehaviour
 				ObveZa.Basic.GameObject.Destroy(indexList[i]);
 			}
 		}
-		rankingOperation = Service.LoadEggRankingList (SaveAndLoad.GetUserData ().deviceId,eggId,categoryId, LosadRankingSuccess, LosadRankingFailure);
+		rankingOperation = Service.LoadEggRankingList (SaveAndLoad.GetUserData ().deviceId,eggId,categoryId, LoadRankingSuccess, LoadRankingFailure);
 		rankingOperation.Start ();
 		Loading.On ();
 	}
 	
 	/// <summary>
-	/// Losads the ranking success.
+	/// Loads the ranking success.
 	/// </summary>
-	void LosadRankingSuccess ()
+	void LoadRankingSuccess ()
 	{
 		if (rankingOperation == null && RankingListIndex == null && dummyIndex == null) {
-			LosadRankingFailure ();
+			LoadRankingFailure ();
 			return;
 		}
 		RankingStatusList rankList = rankingOperation.GetJson<RankingStatusList> ();
@@ -150,10 +150,10 @@ public class RankingListManager : UnityEngine.MonoBehaviour
 			if(!Collection.IsNullOrEmpty(indexList)){
 				bottomIndex = indexList[indexList.Count-1].transform.position.y;
 			}
-			int j = index;
+			int rowCount = index;
 			for(int i = 0; i < 2; i++){
 				UnityEngine.GameObject listIndex = ObveZa.Basic.GameObject.Clone(dummyIndex.gameObject);
-				ObveZa.Basic.Transform.SetLocalPositionY(listIndex.transform, listIndex.gameObject.transform.localPosition.y + (RankingListIndexSpace.y * (j + i)));
+				ObveZa.Basic.Transform.SetLocalPositionY(listIndex.transform, listIndex.gameObject.transform.localPosition.y + (RankingListIndexSpace.y * (rowCount + i)));
 				listIndex.SetActive(true);
 				this.indexList.Add(listIndex.gameObject);
 				index++;
@@ -164,9 +164,9 @@ public class RankingListManager : UnityEngine.MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Losads the ranking failure.
+	/// Loads the ranking failure.
 	/// </summary>
-	void LosadRankingFailure ()
+	void LoadRankingFailure ()
 	{
 		ConnectFailure.NormalSceneChange (SceneManager.Scene.QuestList);
 		Loading.Off ();

@@ -54,7 +54,7 @@ namespace ObveZa.MonoBehaviour.WWW.AssetBundle {
 							break;
 						}
 
-						if( operation.isNullAssetBundle() ) {
+						if( operation.isNotNullAssetBundle() ) {
 							operation.mode = AssetBundleOperation.Mode.Success;
 							ActionListExecute( success );
 							break;
@@ -153,7 +153,7 @@ namespace ObveZa.MonoBehaviour.WWW.AssetBundle {
 		private void AddSuccess( params System.Action[] success ) { this.success = AddAction( this.success , success ); }
 		private void AddFailure( params System.Action[] failure ) { this.failure = AddAction( this.failure , failure ); }
 
-		public bool isNullAssetBundle() {
+		public bool isNotNullAssetBundle() {
 			return
 				www != null
 				&& www.assetBundle != null
