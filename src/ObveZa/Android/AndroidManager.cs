@@ -20,7 +20,7 @@ namespace ObveZa.Android
         {
             if (Debug.isDebugBuild)
             {
-                Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+                Screen.sleepTimeout = SleepTimeout.NeverSleep;
             }
         }
 

@@ -30,7 +30,7 @@ namespace ObveZa.MonoBehaviour.Ray
 				{
 					return false;
 				}
-				return (DontDestroySingleton<RaycastHitManager>.Instance.Count > 0) ? true : false;
+				return DontDestroySingleton<RaycastHitManager>.Instance.Count > 0;
 			}
 		}
 

@@ -39,9 +39,9 @@ namespace ObveZa.Scene.LocalQuestList
 
         public static EggStatus Egg(string name, int count, int type, int release, int clear)
         {
-            var s = ObveZa.Basic.String.Append("dragon_", type.ToString());
-            var s2 = ObveZa.Basic.String.Append("piece_", type.ToString());
-            return Egg(name, count, s, 1, ObveZa.Basic.String.Append(s, "_1"), ObveZa.Basic.String.Append(s, "_2"), ObveZa.Basic.String.Append(s2, "_1"), ObveZa.Basic.String.Append(s2, "_2"), ObveZa.Basic.String.Append(s2, "_3"), release, clear);
+            var imageName = ObveZa.Basic.String.Append("dragon_", type.ToString());
+            var pieceName = ObveZa.Basic.String.Append("piece_", type.ToString());
+            return Egg(name, count, imageName, 1, ObveZa.Basic.String.Append(imageName, "_1"), ObveZa.Basic.String.Append(imageName, "_2"), ObveZa.Basic.String.Append(pieceName, "_1"), ObveZa.Basic.String.Append(pieceName, "_2"), ObveZa.Basic.String.Append(pieceName, "_3"), release, clear);
         }
 
         public static EggStatus Egg(string name, int count, string type, int judge, string imageName01, string imageName02, string pieceName01, string pieceName02, string pieceName03, int release, int clear)

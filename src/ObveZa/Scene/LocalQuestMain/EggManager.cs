@@ -20,7 +20,7 @@ namespace ObveZa.Scene.LocalQuestMain
         /// <summary>
         /// タップの演出率(分の1)
         /// </summary>
-        public const int TachEffectRate = 50;
+        public const int TouchEffectRate = 50;
 
         #endregion Const
 
@@ -389,8 +389,7 @@ namespace ObveZa.Scene.LocalQuestMain
             for (var i = 0; i < Input.touches.Length; ++i)
             {
                 var touch = Input.touches[i];
-                var tach = touch.phase;
-                if (tach == TouchPhase.Ended)
+                if (touch.phase == TouchPhase.Ended)
                 {
                     if (Physics.Raycast(mainCamera.ScreenPointToRay(touch.position), out hit, Mathf.Infinity) && hit.collider == target)
                     {
@@ -404,7 +403,7 @@ namespace ObveZa.Scene.LocalQuestMain
                             SaveAndLoad.GetUserData().attackCount = attackCount;
                         }
 
-                        if (Random.Range(0, TachEffectRate) == 0)
+                        if (Random.Range(0, TouchEffectRate) == 0)
                         {
                             Basic.Transform.SetScale(this.gameObject.transform, 1.1f, 0.9f, 1f);
                             if (effectTable == null)

@@ -89,7 +89,7 @@ namespace ObveZa.Scene.QuestMain {
         /// Random.Range with ints excludes the upper bound, so each counted tap has a 1 in 50
         /// chance of the squash effect.
         /// </summary>
-        public const int TachEffectRate = 50;
+        public const int TouchEffectRate = 50;
 
         // レイキャストの当たり判定
         private RaycastHit hit;
@@ -382,8 +382,7 @@ namespace ObveZa.Scene.QuestMain {
 
             for(int i = 0; i < Input.touches.Length; i++) {
 
-                TouchPhase tp = Input.touches[i].phase;
-                if (tp == TouchPhase.Ended) {
+                if (Input.touches[i].phase == TouchPhase.Ended) {
                     // 親指が離されたとき
                     if (Physics.Raycast(mainCamera.ScreenPointToRay(Input.touches[i].position), out hit, Mathf.Infinity)
                         && hit.collider == target) {
@@ -398,7 +397,7 @@ namespace ObveZa.Scene.QuestMain {
                             SaveAndLoad.GetUserData().attackCount = attackCount;
                         }
                         
-                        if (UnityEngine.Random.Range(0, TachEffectRate) == 0) {
+                        if (UnityEngine.Random.Range(0, TouchEffectRate) == 0) {
                             // Squashes the object to 1.1 × 0.9, then iTween eases it back to scale
                             // 1 over 0.25 seconds.
                             Basic.Transform.SetScale(gameObject.transform, 1.1f, 0.9f, 1f);
