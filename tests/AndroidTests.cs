@@ -1,4 +1,4 @@
-// J10-J14, the Android plug-in bridge: exit dialogs, dialogs, device data, ads and analytics, checked
+// The Android plug-in bridge: exit dialogs, dialogs, device data, ads and analytics, checked
 // by what reaches the plug-in stand-in.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// J4, the online egg quest, and the rules it rests on. The server's eggs are shared by every test of
+// The online egg quest, and the rules it rests on. The server's eggs are shared by every test of
 // a run, so counts are read before and checked relative to that.
 using System.Linq;
 using System.Text.RegularExpressions;
